@@ -63,6 +63,7 @@ public class MazeCreator : MonoBehaviour
     void Start()
     {
         speedMultiplier = 1;
+        skipTime = 10f;
         active = false;
         // Every cell is filled up front, so BuildWalls and CountWalls never meet a null square,
         // even for neighbours not yet built.
@@ -89,8 +90,16 @@ public class MazeCreator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
-
+        // F fast-forwards the maze clock, S skips it ahead, and Esc quits.
+        speedMultiplier = Input.GetKey(KeyCode.F) ? 4 : 1;
+        if (Input.GetKeyDown(KeyCode.S))
+        {
+            elapsedTime += skipTime;
+        }
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            Application.Quit();
+        }
     }
 
     private void FixedUpdate()
@@ -225,6 +234,7 @@ public class MazeCreator : MonoBehaviour
                 
                 // Walls are settled and their flash effect turned off before the explorers are
                 // switched on.
+                MazeWallsPool.GetComponent<MazeWallsPool>().StopBouncingWalls();
                 MazeWallsPool.GetComponent<MazeWallsPool>().SwapIntoSimplerTextures();
                 MazeExplorerController.GetComponent<MazeExplorerController>().active = true;
                 launchedExplorers = true;
@@ -443,6 +453,7 @@ public class MazeCreator : MonoBehaviour
         // next fixed steps.
         elapsedTime = audiosource.time;
         active = true;
+        MazeWallsPool.GetComponent<MazeWallsPool>().StartBouncingWalls();
         LightSpheresController.SetActive(true);
         MazeDirectionalLight.SetActive(true);
     }
