@@ -312,8 +312,8 @@ public class MazeWallsPool : MonoBehaviour
                 }
                 // Height grows by a factor of 1 + 1.5 per second of frame time, so a wall at
                 // height 0 would never rise; it relies on walls resting at 0.3 or 0.75.
-                activeWalls[liftwall].transform.position = new Vector3(activeWalls[liftwall].transform.position.x - deltax,
-                        activeWalls[liftwall].transform.position.y * (1 + (Time.deltaTime * 1.5f)), activeWalls[liftwall].transform.position.z - deltaz);
+                activeWalls[liftwall].transform.position = new Vector3(activeWalls[liftwall].transform.position.x + deltax,
+                        activeWalls[liftwall].transform.position.y * (1 + (Time.deltaTime * 1.5f)), activeWalls[liftwall].transform.position.z + deltaz);
                 // Walls above 200 are turned off and skipped on later frames.
                 if (activeWalls[liftwall].transform.position.y > 200)
                 {

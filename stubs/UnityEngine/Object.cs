@@ -287,8 +287,6 @@ namespace UnityEngine
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent => parentTransform;
-
         public Vector3 position
         {
             get
