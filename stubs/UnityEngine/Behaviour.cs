@@ -17,9 +17,9 @@ namespace UnityEngine
             get => isEnabled;
             set
             {
-                if (value && !isEnabled && gameObject.inScene)
+                if (value && !isEnabled && gameObject.inScene && this is MonoBehaviour script)
                 {
-                    PlayerLoop.pending.Add(this as MonoBehaviour);
+                    PlayerLoop.pending.Add(script);
                 }
                 isEnabled = value;
             }
