@@ -226,7 +226,7 @@ public class IntroBackgroundMaze : MonoBehaviour
         }
         RandomizeWallTargets();
         // With thickness 0 the frame sits on the outer border, so every square inside it is
-        // forced.
+        // forced, and the edge pieces past the border stay off.
         SetDrawArea(0, 0);
     }
     public void RandomizeWallTargets() {
@@ -239,8 +239,9 @@ public class IntroBackgroundMaze : MonoBehaviour
     }
     /// <summary>
     /// Order matters here. Release clears old forcing, the outer border is forced next, and this
-    /// frame then overwrites the squares inside its bounds. A thickness of at least half the grid
-    /// size leaves an empty range, and nothing beyond the outer border gets forced.
+    /// frame then overwrites the squares inside its bounds. The outer border is forced once more
+    /// at the end, so a frame on the border leaves the edge pieces off. A thickness of at least
+    /// half the grid size leaves an empty range, and nothing beyond the outer border gets forced.
     /// </summary>
     public void SetDrawArea(int thicknessY, int thicknessX) {
         ReleaseAllWalls();
@@ -276,6 +277,7 @@ public class IntroBackgroundMaze : MonoBehaviour
         for(int i = minX; i < maxX; i++) {
             introMazeSquares[maxY - 1, i].vertForced = false;
         }
+        ForceOuterWalls();
     }
     public void ForceOuterWalls() {
         for(int i = 0; i < squaresY; i++) {

@@ -166,6 +166,7 @@ public class IntroWallpaper : MonoBehaviour
                     }
                     // Only the wall that is currently invisible is swapped, which hides the
                     // change.
+                    Destroy(wall2.material);
                     wall2.material = wallpapers[index + 1];
                     wall2.material.color = new Color32(150, 150, 150, (byte)(80 - (transparency * 80)));
                 }
@@ -181,6 +182,7 @@ public class IntroWallpaper : MonoBehaviour
                     transparency = 0.02f;
                     forward = true;
                     // Now that wall1 is transparent, it takes the material wall2 has been showing.
+                    Destroy(wall1.material);
                     wall1.material = wallpapers[index];
                     wall1.material.color = new Color32(150, 150, 150, (byte)(transparency * 80));
                 }

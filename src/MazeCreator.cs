@@ -318,9 +318,7 @@ public class MazeCreator : MonoBehaviour
             if (mazeFloorSquares[x + 1, z].westWall)
             {
                 wallCount++;
-                // Marks the west neighbour's east wall rather than this square's east wall when
-                // the square to the east already has a west wall.
-                mazeFloorSquares[x - 1, z].eastWall = true;
+                mazeFloorSquares[x, z].eastWall = true;
             }
         }
         //Vector3 to hold local offset for generated walls relative to game world (0,0,0) origin

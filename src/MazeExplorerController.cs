@@ -256,7 +256,7 @@ public class MazeExplorerController : MonoBehaviour
 
             for (int k=0, j=0; j<maxX - k*xIncrement; j++)
             {
-                for (int i=0; i < maxZ - k*zIncrement; i++)
+                for (int i=0; i < maxZ - k*zIncrement && j < maxX - k*xIncrement; i++)
                 {
 
                     if (!mazeFloorSquares[j + k*xIncrement, i + k*zIncrement].explored)

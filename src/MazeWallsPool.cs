@@ -292,8 +292,8 @@ public class MazeWallsPool : MonoBehaviour
         {
             if (activeWalls[liftwall].activeSelf)
             {
-                // Walls drift away from the maze centre in proportion to their distance, unless
-                // they are within a random 5 to 49 units of it.
+                // Walls drift away from the maze centre in proportion to their distance, each axis
+                // unless they are within its own random 5 to 49 units of it.
                 float deltax = (activeWalls[liftwall].transform.position.x - (mazeSizeX / 2f)) * Time.deltaTime;
                 float deltaz = (activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) * Time.deltaTime;
                 int deadzone = UnityEngine.Random.Range(5, 50);
@@ -303,9 +303,7 @@ public class MazeWallsPool : MonoBehaviour
                      deltax = 0;
                     
                 }
-                // This check uses deadzone, not deadzone2, so both axes use the same random
-                // threshold.
-                if(Math.Abs(activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) < deadzone)
+                if(Math.Abs(activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) < deadzone2)
                 {
                     deltaz = 0;
                     

@@ -15,7 +15,7 @@ public class WallEntryFlash : MonoBehaviour
         entryTime = 0;
 
         // Copying lets each wall change colour on its own; the copy is destroyed once the fade
-        // ends.
+        // ends, or with the wall.
         copiedMaterial = Instantiate(originalMaterial);
         copiedMaterial.color = new Color(0, 0, 0);
         gameObject.GetComponent<Renderer>().material = copiedMaterial;
@@ -60,5 +60,10 @@ public class WallEntryFlash : MonoBehaviour
             // Turns itself off after restoring the shared material, so FixedUpdate stops running.
             gameObject.GetComponent<WallEntryFlash>().enabled = false;
         }
+    }
+
+    void OnDestroy()
+    {
+        Destroy(copiedMaterial);
     }
 }

@@ -97,6 +97,33 @@ public class MazeTests
         Assert.True(explorers.Length >= 155 * 105);
         Assert.True(explorers.Select(r => r.sharedMaterial).Distinct().Count() >= 5);
         Assert.NotNull(play.WallsAtLifting);
+
+        // A later wave on a maze 190 wide: a seed near its last column shifts the scan past the edge.
+        var controller = play.Get<MazeExplorerController>(play.Scene.MazeExplorerController);
+        var kept = (maze.mazeFloorSquares, maze.mazeSizeX, maze.mazeSizeZ, controller.elapsedMazeExploringTime);
+        var wide = new MazeSquare[200, 200];
+        foreach (int x in Enumerable.Range(0, 200))
+        {
+            foreach (int z in Enumerable.Range(0, 200))
+            {
+                wide[x, z] = new MazeSquare();
+            }
+        }
+        wide[185, 0].explored = false;
+        (maze.mazeFloorSquares, maze.mazeSizeX, maze.mazeSizeZ, controller.elapsedMazeExploringTime) = (wide, 190, 20, 6);
+        try
+        {
+            controller.LaunchNewExplorers();
+            for (int frame = 0; frame < 5; frame++)
+            {
+                PlayerLoop.Frame();
+            }
+            Assert.True(wide[185, 0].explored);
+        }
+        finally
+        {
+            (maze.mazeFloorSquares, maze.mazeSizeX, maze.mazeSizeZ, controller.elapsedMazeExploringTime) = kept;
+        }
     }
 
     [Fact]
