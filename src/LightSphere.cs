@@ -31,7 +31,7 @@ public class LightSphere : MonoBehaviour
         // Renderer.material returns this renderer's own instance, and the copy gives each sphere
         // its own tint.
         originalMaterial = GetComponent<Renderer>().material;
-        copiedMaterial = (Material)Instantiate(originalMaterial);
+        copiedMaterial = Instantiate(originalMaterial);
         float r = Random.Range(0.75f, 1f);
         float g = Random.Range(0.75f, 1f);
         float b = Random.Range(0.75f, 1f);

@@ -136,7 +136,7 @@ public class MazeCreator : MonoBehaviour
                             // plus one, which fits a plane ten units wide: at 20 columns it sits
                             // at x = 10 with scale 3.
                             MazeFloor.transform.position = new Vector3(buildStepsX / 2f, MazeFloor.transform.position.y, MazeFloor.transform.position.z);
-                            MazeFloor.transform.localScale = new Vector3((((float)buildStepsX) / 10f) + 1, MazeFloor.transform.localScale.y, MazeFloor.transform.localScale.z);
+                            MazeFloor.transform.localScale = new Vector3((buildStepsX / 10f) + 1, MazeFloor.transform.localScale.y, MazeFloor.transform.localScale.z);
                             KickDrumText.transform.position = new Vector3((((float)buildStepsX) / 2) + 2, KickDrumText.transform.position.y, KickDrumText.transform.position.z);
                             MazeFloor.GetComponent<MazeFloorColor>().FlashKick();
                             LightSpheresController.GetComponent<LightSpheresController>().PushSpheresKick();
@@ -169,7 +169,7 @@ public class MazeCreator : MonoBehaviour
                         if (buildStepsZ > 0)
                         {
                             MazeFloor.transform.position = new Vector3(MazeFloor.transform.position.x, MazeFloor.transform.position.y, buildStepsZ / 2f);
-                            MazeFloor.transform.localScale = new Vector3(MazeFloor.transform.localScale.x, MazeFloor.transform.localScale.y, (((float)buildStepsZ) / 10f) + 1);
+                            MazeFloor.transform.localScale = new Vector3(MazeFloor.transform.localScale.x, MazeFloor.transform.localScale.y, (buildStepsZ / 10f) + 1);
                             SnareDrumText.transform.position = new Vector3(SnareDrumText.transform.position.x, SnareDrumText.transform.position.y, (((float)buildStepsZ) / 2) + 2);
                             MazeFloor.GetComponent<MazeFloorColor>().FlashSnare();
                             LightSpheresController.GetComponent<LightSpheresController>().PushSpheresSnare();

@@ -310,7 +310,7 @@ public class MazeExplorerController : MonoBehaviour
             for (int i=0, limit=Mathf.Min(objectsPerCall,totalExplorerObjects-explorerObjectsInitialized); i<limit; i++)
             {
 
-                GameObject ExplorerObject = Instantiate(MazeExplorerPrefab, new Vector3(0,0,0), MazeExplorerPrefab.transform.rotation, transform) as GameObject;
+                GameObject ExplorerObject = Instantiate(MazeExplorerPrefab, new Vector3(0,0,0), MazeExplorerPrefab.transform.rotation, transform);
 
                 // Pooled objects start inactive. LaunchExplorers activates them.
                 ExplorerObject.SetActive (false);

@@ -173,7 +173,7 @@ public class MazeWallsPool : MonoBehaviour
                 int numberToCreate = Mathf.Min(objectsPerCall, northTotalObjects - northObjectsInitialized);
                 for (int iter = 0; iter < numberToCreate; iter++)
                 {
-                    GameObject mazeWallNorthClone = (GameObject)Instantiate(MazeWallNorth, MazeWallNorth.transform.position, MazeWallNorth.transform.rotation, this.gameObject.transform);
+                    GameObject mazeWallNorthClone = Instantiate(MazeWallNorth, MazeWallNorth.transform.position, MazeWallNorth.transform.rotation, this.gameObject.transform);
                     mazeWallNorthClone.SetActive(false);
                     northWalls.Add(mazeWallNorthClone);
                     northObjectsInitialized++;
@@ -193,7 +193,7 @@ public class MazeWallsPool : MonoBehaviour
                 int numberToCreate = Mathf.Min(objectsPerCall, southTotalObjects - southObjectsInitialized);
                 for (int iter = 0; iter < numberToCreate; iter++)
                 {
-                    GameObject mazeWallSouthClone = (GameObject)Instantiate(MazeWallSouth, MazeWallSouth.transform.position, MazeWallSouth.transform.rotation, this.gameObject.transform);
+                    GameObject mazeWallSouthClone = Instantiate(MazeWallSouth, MazeWallSouth.transform.position, MazeWallSouth.transform.rotation, this.gameObject.transform);
                     mazeWallSouthClone.SetActive(false);
                     southWalls.Add(mazeWallSouthClone);
                     southObjectsInitialized++;
@@ -212,7 +212,7 @@ public class MazeWallsPool : MonoBehaviour
                 int numberToCreate = Mathf.Min(objectsPerCall, eastTotalObjects - eastObjectsInitialized);
                 for (int iter = 0; iter < numberToCreate; iter++)
                 {
-                    GameObject mazeWallEastClone = (GameObject)Instantiate(MazeWallEast, MazeWallEast.transform.position, MazeWallEast.transform.rotation, this.gameObject.transform);
+                    GameObject mazeWallEastClone = Instantiate(MazeWallEast, MazeWallEast.transform.position, MazeWallEast.transform.rotation, this.gameObject.transform);
                     mazeWallEastClone.SetActive(false);
                     eastWalls.Add(mazeWallEastClone);
                     eastObjectsInitialized++;
@@ -231,7 +231,7 @@ public class MazeWallsPool : MonoBehaviour
                 int numberToCreate = Mathf.Min(objectsPerCall, westTotalObjects - westObjectsInitialized);
                 for (int iter = 0; iter < numberToCreate; iter++)
                 {
-                    GameObject mazeWallWestClone = (GameObject)Instantiate(MazeWallWest, MazeWallWest.transform.position, MazeWallWest.transform.rotation, this.gameObject.transform);
+                    GameObject mazeWallWestClone = Instantiate(MazeWallWest, MazeWallWest.transform.position, MazeWallWest.transform.rotation, this.gameObject.transform);
                     mazeWallWestClone.SetActive(false);
                     westWalls.Add(mazeWallWestClone);
                     westObjectsInitialized++;
@@ -250,7 +250,7 @@ public class MazeWallsPool : MonoBehaviour
                 int numberToCreate = Mathf.Min(objectsPerCall, roofTotalObjects - roofObjectsInitialized);
                 for (int iter = 0; iter < numberToCreate; iter++)
                 {
-                    GameObject mazeWallRoofClone = (GameObject)Instantiate(MazeWallRoof, MazeWallRoof.transform.position, MazeWallRoof.transform.rotation, this.gameObject.transform);
+                    GameObject mazeWallRoofClone = Instantiate(MazeWallRoof, MazeWallRoof.transform.position, MazeWallRoof.transform.rotation, this.gameObject.transform);
                     mazeWallRoofClone.SetActive(false);
                     roofWalls.Add(mazeWallRoofClone);
                     roofObjectsInitialized++;
