@@ -191,11 +191,9 @@ public class IntroText : MonoBehaviour
         List<string> letters = new List<string> { };
 
         // Split word into letters
-        string x = word;
-        for (int i = 0; i < x.Length; i++)
+        for (int i = 0; i < word.Length; i++)
         {
-            char c = x[i];
-            letters.Add(c.ToString());
+            letters.Add(word[i].ToString());
         }
 
         // Create a MC per letter, adding to world

@@ -37,15 +37,13 @@ public class MazeExplorer : MonoBehaviour
         if (released)
         {
 
-            MazeSquare[,] mazeFloorSquares = new MazeSquare[200,200];
-
             // The own cell is marked even when this is the seed cell that no neighbour marked.
             MazeCreator.GetComponent<MazeCreator>().mazeFloorSquares[x,z].explored = true;
 
             maxX = MazeCreator.GetComponent<MazeCreator>().buildStepsX;
             maxZ = MazeCreator.GetComponent<MazeCreator>().buildStepsZ;
 
-            mazeFloorSquares = MazeCreator.GetComponent<MazeCreator>().mazeFloorSquares;
+            MazeSquare[,] mazeFloorSquares = MazeCreator.GetComponent<MazeCreator>().mazeFloorSquares;
 
             // A neighbour is queued only when it is inside the grid, no wall stands between, and
             // it is unexplored. Marking it before queuing stops a second explorer from queuing the
@@ -89,8 +87,6 @@ public class MazeExplorer : MonoBehaviour
 
                 SpawnExplorer(x-1,z);
             }
-
-            mazeFloorSquares = null;
 
             // Disabling the component ends the step. It runs again only when the controller reuses
             // this object from the pool.
