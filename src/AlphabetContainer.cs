@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AlphabetContainer : MonoBehaviour
 {
-    public Dictionary<string, MC> Alphabet;
+    public Dictionary<string, MazeCharacter> Alphabet;
 
     // Filled in Awake so the glyphs are there before any word is written.
     void Awake()
@@ -14,35 +14,35 @@ public class AlphabetContainer : MonoBehaviour
         // Each row string gives one glyph row, one character per grid column: '|' is the
         // square's left edge, '-' its top edge, '+' both and ' ' neither. The last column is
         // the gap before the next glyph, and its left edges close the glyph's right side.
-        Alphabet = new Dictionary<string, MC>();
-        Alphabet.Add("A", new MC("+-|", "| |", "+-|", "| |", "   "));
-        Alphabet.Add("C", new MC("+- ", "|  ", "|  ", "|  ", "-- "));
-        Alphabet.Add("D", new MC("+| ", "|-|", "| |", "|+ ", "-  "));
-        Alphabet.Add("E", new MC("+- ", "|  ", "+- ", "|  ", "-- "));
-        Alphabet.Add("F", new MC("+- ", "|  ", "+- ", "|  ", "   "));
-        Alphabet.Add("G", new MC("+- ", "|  ", "|-|", "| |", "-- "));
-        Alphabet.Add("H", new MC("| |", "| |", "+-|", "| |", "   "));
-        Alphabet.Add("I", new MC("-+ ", " | ", " | ", " | ", "-- "));
-        Alphabet.Add("K", new MC("| |", "|| ", "+| ", "| |", "   "));
-        Alphabet.Add("L", new MC("|  ", "|  ", "|  ", "|  ", "-- "));
-        Alphabet.Add("M", new MC("+++|", "||||", "|  |", "|  |", "    "));
-        Alphabet.Add("N", new MC("+||", "|-|", "| |", "| |", "   "));
-        Alphabet.Add("O", new MC("+-|", "| |", "| |", "| |", "-- "));
-        Alphabet.Add("P", new MC("+-|", "| |", "+- ", "|  ", "   "));
-        Alphabet.Add("Q", new MC("+-|", "| |", "| |", "|+|", "-- "));
-        Alphabet.Add("R", new MC("+-|", "| |", "++ ", "| |", "   "));
-        Alphabet.Add("S", new MC("+- ", "|  ", "--|", "  |", "-- "));
-        Alphabet.Add("T", new MC("-+ ", " | ", " | ", " | ", "   "));
-        Alphabet.Add("U", new MC("| |", "| |", "| |", "| |", "-- "));
-        Alphabet.Add("V", new MC("| |", "| |", "-+ ", " | ", "   "));
-        Alphabet.Add("W", new MC("|  |", "|  |", "||||", "||||", "--- "));
-        Alphabet.Add("2", new MC("--|", "  |", "+- ", "|  ", "-- "));
-        Alphabet.Add("3", new MC("--|", "  |", "--|", "  |", "-- "));
+        Alphabet = new Dictionary<string, MazeCharacter>();
+        Alphabet.Add("A", new MazeCharacter("+-|", "| |", "+-|", "| |", "   "));
+        Alphabet.Add("C", new MazeCharacter("+- ", "|  ", "|  ", "|  ", "-- "));
+        Alphabet.Add("D", new MazeCharacter("+| ", "|-|", "| |", "|+ ", "-  "));
+        Alphabet.Add("E", new MazeCharacter("+- ", "|  ", "+- ", "|  ", "-- "));
+        Alphabet.Add("F", new MazeCharacter("+- ", "|  ", "+- ", "|  ", "   "));
+        Alphabet.Add("G", new MazeCharacter("+- ", "|  ", "|-|", "| |", "-- "));
+        Alphabet.Add("H", new MazeCharacter("| |", "| |", "+-|", "| |", "   "));
+        Alphabet.Add("I", new MazeCharacter("-+ ", " | ", " | ", " | ", "-- "));
+        Alphabet.Add("K", new MazeCharacter("| |", "|| ", "+| ", "| |", "   "));
+        Alphabet.Add("L", new MazeCharacter("|  ", "|  ", "|  ", "|  ", "-- "));
+        Alphabet.Add("M", new MazeCharacter("+++|", "||||", "|  |", "|  |", "    "));
+        Alphabet.Add("N", new MazeCharacter("+||", "|-|", "| |", "| |", "   "));
+        Alphabet.Add("O", new MazeCharacter("+-|", "| |", "| |", "| |", "-- "));
+        Alphabet.Add("P", new MazeCharacter("+-|", "| |", "+- ", "|  ", "   "));
+        Alphabet.Add("Q", new MazeCharacter("+-|", "| |", "| |", "|+|", "-- "));
+        Alphabet.Add("R", new MazeCharacter("+-|", "| |", "++ ", "| |", "   "));
+        Alphabet.Add("S", new MazeCharacter("+- ", "|  ", "--|", "  |", "-- "));
+        Alphabet.Add("T", new MazeCharacter("-+ ", " | ", " | ", " | ", "   "));
+        Alphabet.Add("U", new MazeCharacter("| |", "| |", "| |", "| |", "-- "));
+        Alphabet.Add("V", new MazeCharacter("| |", "| |", "-+ ", " | ", "   "));
+        Alphabet.Add("W", new MazeCharacter("|  |", "|  |", "||||", "||||", "--- "));
+        Alphabet.Add("2", new MazeCharacter("--|", "  |", "+- ", "|  ", "-- "));
+        Alphabet.Add("3", new MazeCharacter("--|", "  |", "--|", "  |", "-- "));
         // '.' is a narrow blank, used as the space between words.
-        Alphabet.Add(".", new MC("  ", "  ", "  ", "  ", "  "));
-        Alphabet.Add("'", new MC("| ", "  ", "  ", "  ", "  "));
-        Alphabet.Add(":", new MC("  ", "+|", "- ", "+|", "- "));
-        Alphabet.Add("=", new MC("   ", "-- ", "   ", "-- ", "   "));
+        Alphabet.Add(".", new MazeCharacter("  ", "  ", "  ", "  ", "  "));
+        Alphabet.Add("'", new MazeCharacter("| ", "  ", "  ", "  ", "  "));
+        Alphabet.Add(":", new MazeCharacter("  ", "+|", "- ", "+|", "- "));
+        Alphabet.Add("=", new MazeCharacter("   ", "-- ", "   ", "-- ", "   "));
     }
 }
 
@@ -50,13 +50,13 @@ public class AlphabetContainer : MonoBehaviour
 /// One glyph: five rows of wall flags indexed [row, column], width columns wide including the gap
 /// after it.
 /// </summary>
-public class MC
+public class MazeCharacter
 {
     public int width;
     public bool[,] horizontalWalls;
     public bool[,] verticalWalls;
 
-    public MC(params string[] rows)
+    public MazeCharacter(params string[] rows)
     {
         width = rows[0].Length;
         horizontalWalls = new bool[rows.Length, width];

@@ -68,21 +68,21 @@ public class IntroText : MonoBehaviour
             {
                 introTextSquares[i, j] = new IntroMazeSquare();
 
-                GameObject wall1 = Instantiate(introRegularWallVert, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
+                GameObject vertWall = Instantiate(introRegularWallVert, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
                 // Centres the 21 by 40 grid on the parent; (i - 9.5) gives row 0 at +9.5 and row
                 // 20 at -10.5.
-                wall1.transform.localPosition = new Vector3((i - 9.5f) * -1, 0.125f, (j - 19.5f) * -1);
-                introTextWalls.Add(wall1);
-                introTextSquares[i, j].verticalWallObject = wall1;
-                wall1.SetActive(false);
+                vertWall.transform.localPosition = new Vector3((i - 9.5f) * -1, 0.125f, (j - 19.5f) * -1);
+                introTextWalls.Add(vertWall);
+                introTextSquares[i, j].verticalWallObject = vertWall;
+                vertWall.SetActive(false);
                 introTextSquares[i, j].verticalWall = false;
 
-                GameObject wall2 = Instantiate(introRegularWallHoriz, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
-                wall2.transform.localRotation = Quaternion.Euler(90, 90, -90);
-                wall2.transform.localPosition = new Vector3((10 - i) * -1, -0.125f, j - 19) * -1;
-                introTextWalls.Add(wall2);
-                introTextSquares[i, j].horizontalWallObject = wall2;
-                wall2.SetActive(false);
+                GameObject horizWall = Instantiate(introRegularWallHoriz, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
+                horizWall.transform.localRotation = Quaternion.Euler(90, 90, -90);
+                horizWall.transform.localPosition = new Vector3((10 - i) * -1, -0.125f, j - 19) * -1;
+                introTextWalls.Add(horizWall);
+                introTextSquares[i, j].horizontalWallObject = horizWall;
+                horizWall.SetActive(false);
                 introTextSquares[i, j].horizontalWall = false;
             }
         }
@@ -93,19 +93,19 @@ public class IntroText : MonoBehaviour
         {
             for (int j = 0; j < squaresX; j++)
             {
-                GameObject wall1 = Instantiate(introTextWallVert, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
-                wall1.transform.localPosition = new Vector3((i - 9.5f) * -1, 0.125f, (j - 19.5f) * -1);
-                introTextWalls.Add(wall1);
-                introTextSquares[i, j].verticalThickWallObject = wall1;
-                wall1.SetActive(false);
+                GameObject thickVertWall = Instantiate(introTextWallVert, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
+                thickVertWall.transform.localPosition = new Vector3((i - 9.5f) * -1, 0.125f, (j - 19.5f) * -1);
+                introTextWalls.Add(thickVertWall);
+                introTextSquares[i, j].verticalThickWallObject = thickVertWall;
+                thickVertWall.SetActive(false);
 
 
-                GameObject wall2 = Instantiate(introTextWallHoriz, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
-                wall2.transform.localRotation = Quaternion.Euler(90, 90, -90);
-                wall2.transform.localPosition = new Vector3((10 - i) * -1, -0.125f, j - 19) * -1;
-                introTextWalls.Add(wall2);
-                introTextSquares[i, j].horizontalThickWallObject = wall2;
-                wall2.SetActive(false);
+                GameObject thickHorizWall = Instantiate(introTextWallHoriz, new Vector3(0, 0, 0), Quaternion.identity, introMaze.transform);
+                thickHorizWall.transform.localRotation = Quaternion.Euler(90, 90, -90);
+                thickHorizWall.transform.localPosition = new Vector3((10 - i) * -1, -0.125f, j - 19) * -1;
+                introTextWalls.Add(thickHorizWall);
+                introTextSquares[i, j].horizontalThickWallObject = thickHorizWall;
+                thickHorizWall.SetActive(false);
             }
         }
     }
@@ -196,28 +196,28 @@ public class IntroText : MonoBehaviour
             letters.Add(word[i].ToString());
         }
 
-        // Create a MC per letter, adding to world
+        // Create a MazeCharacter per letter, adding to world
         foreach (var item in letters)
         {
             // Throws if a character has no glyph in Alphabet; glyphs are 5 rows high and their
             // width in columns varies.
-            MC WallClusters = AlphabetContainer.GetComponent<AlphabetContainer>().Alphabet[item];
-            for (int i = 0; i < WallClusters.width; i++)
+            MazeCharacter glyph = AlphabetContainer.GetComponent<AlphabetContainer>().Alphabet[item];
+            for (int i = 0; i < glyph.width; i++)
             {
                 for (int j = 0; j < 5; j++)
                 {
-                    if (WallClusters.horizontalWalls[j,i] == true) {
+                    if (glyph.horizontalWalls[j,i] == true) {
                         // Only sets targets to true, so overlapping words merge; ClearText is the
                         // only way to remove them.
                         introTextSquares[startY + j, startX + i].horizontalTarget = true;
                     }
-                    if (WallClusters.verticalWalls[j, i] == true)
+                    if (glyph.verticalWalls[j, i] == true)
                     {
                         introTextSquares[startY + j, startX + i].verticalTarget = true;
                     }
                 }
             }
-            startX += WallClusters.width;
+            startX += glyph.width;
             }
     }
 

@@ -296,14 +296,14 @@ public class MazeWallsPool : MonoBehaviour
                 // unless they are within its own random 5 to 49 units of it.
                 float deltax = (activeWalls[liftwall].transform.position.x - (mazeSizeX / 2f)) * Time.deltaTime;
                 float deltaz = (activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) * Time.deltaTime;
-                int deadzone = UnityEngine.Random.Range(5, 50);
-                int deadzone2 = UnityEngine.Random.Range(5, 50);
-                if (Math.Abs(activeWalls[liftwall].transform.position.x - (mazeSizeX / 2f)) < deadzone)
+                int deadzoneX = UnityEngine.Random.Range(5, 50);
+                int deadzoneZ = UnityEngine.Random.Range(5, 50);
+                if (Math.Abs(activeWalls[liftwall].transform.position.x - (mazeSizeX / 2f)) < deadzoneX)
                 {
                      deltax = 0;
                     
                 }
-                if(Math.Abs(activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) < deadzone2)
+                if(Math.Abs(activeWalls[liftwall].transform.position.z - (mazeSizeZ / 2f)) < deadzoneZ)
                 {
                     deltaz = 0;
                     
@@ -336,10 +336,10 @@ public class MazeWallsPool : MonoBehaviour
             if (UnityEngine.Random.Range(0, 3) == 0)
             {
                 GameObject swapped;
-                int iter2 = UnityEngine.Random.Range(iter, activeWalls.Count);
+                int swapIndex = UnityEngine.Random.Range(iter, activeWalls.Count);
                 swapped = activeWalls[iter];
-                activeWalls[iter] = activeWalls[iter2];
-                activeWalls[iter2] = swapped;
+                activeWalls[iter] = activeWalls[swapIndex];
+                activeWalls[swapIndex] = swapped;
             }
         }
     }
