@@ -15,13 +15,13 @@ public class MazeTests
         this.play = play;
     }
 
-    float[] Kicks => play.Get<MusicTiming>(play.Get<MazeCreator>(play.Scene.MazeCreator).MusicTiming).kickTiming;
+    float[] Kicks => play.Scene.MazeCreator.GetComponent<MazeCreator>().MusicTiming.GetComponent<MusicTiming>().kickTiming;
 
     [Fact]
     public void MazeBuildsAColumnPerKickAndARowPerSnareThenClosesAndStartsTheExplorers()
     {
-        var maze = play.Get<MazeCreator>(play.Scene.MazeCreator);
-        float[] snares = play.Get<MusicTiming>(maze.MusicTiming).snareTiming;
+        var maze = play.Scene.MazeCreator.GetComponent<MazeCreator>();
+        float[] snares = maze.MusicTiming.GetComponent<MusicTiming>().snareTiming;
         Assert.Equal((155, 105), (maze.mazeSizeX, maze.mazeSizeZ));
 
         // Before the skip at 95 s each passed timing but the last has added its column or row.
@@ -46,7 +46,7 @@ public class MazeTests
     [Fact]
     public void NewWallsDropInOnTheirOwnFadingMaterialUntilTheOriginalComesBackAt10s()
     {
-        Material original = play.Get<WallEntryFlash>(play.FirstWallObject).originalMaterial;
+        Material original = play.FirstWallObject.GetComponent<WallEntryFlash>().originalMaterial;
         var track = play.FirstWall;
         float start = track[0].t;
         var dropping = track.First(p => p.y > 1);
@@ -64,7 +64,7 @@ public class MazeTests
     [Fact]
     public void RoofClonesAreHeldAt076DuringTheirFirstSecond()
     {
-        var pool = play.Get<MazeWallsPool>(play.Scene.MazeWallsPool);
+        var pool = play.Scene.MazeWallsPool.GetComponent<MazeWallsPool>();
         GameObject roof = UnityEngine.Object.Instantiate(pool.MazeWallRoof, new Vector3(3, 5, 3), Quaternion.identity, play.Scene.MazeWallsPool.transform);
         var heights = new List<float>();
         for (int frame = 0; frame < 55; frame++)
@@ -90,8 +90,8 @@ public class MazeTests
     [Fact]
     public void ExplorersFloodEveryCellInWavesOfNewColoursThenTheWallsLift()
     {
-        var maze = play.Get<MazeCreator>(play.Scene.MazeCreator);
-        Assert.True(play.Get<MazeExplorerController>(play.Scene.MazeExplorerController).mazeExplored);
+        var maze = play.Scene.MazeCreator.GetComponent<MazeCreator>();
+        Assert.True(play.Scene.MazeExplorerController.GetComponent<MazeExplorerController>().mazeExplored);
         Assert.All(Enumerable.Range(0, 155), x => Assert.All(Enumerable.Range(0, 105), z => Assert.True(maze.mazeFloorSquares[x, z].explored)));
         Renderer[] explorers = play.Scene.MazeExplorerController.GetComponentsInChildren<Renderer>();
         Assert.True(explorers.Length >= 155 * 105);
@@ -99,7 +99,7 @@ public class MazeTests
         Assert.NotNull(play.WallsAtLifting);
 
         // A later wave on a maze 190 wide: a seed near its last column shifts the scan past the edge.
-        var controller = play.Get<MazeExplorerController>(play.Scene.MazeExplorerController);
+        var controller = play.Scene.MazeExplorerController.GetComponent<MazeExplorerController>();
         var kept = (maze.mazeFloorSquares, maze.mazeSizeX, maze.mazeSizeZ, controller.elapsedMazeExploringTime);
         var wide = new MazeSquare[200, 200];
         foreach (int x in Enumerable.Range(0, 200))
@@ -129,7 +129,7 @@ public class MazeTests
     [Fact]
     public void WallsDriftOutRiseAndSwitchOffAndTheCameraMakesItsLastTransition()
     {
-        var pool = play.Get<MazeWallsPool>(play.Scene.MazeWallsPool);
+        var pool = play.Scene.MazeWallsPool.GetComponent<MazeWallsPool>();
         Assert.Equal(pool.activeWalls.Count, pool.liftingWallsIndex);
         Assert.All(pool.activeWalls, w => Assert.True(!w.activeSelf && w.transform.position.y > 200));
         float centre = 155 / 2f;
@@ -190,11 +190,11 @@ public class MazeTests
     [Fact]
     public void ASpherePushedInItsFirstThreeSecondsIsNotPushed()
     {
-        var controller = play.Get<LightSpheresController>(play.Scene.LightSpheresController);
+        var controller = play.Scene.LightSpheresController.GetComponent<LightSpheresController>();
         GameObject sphere = UnityEngine.Object.Instantiate(controller.LightSphere, new Vector3(), Quaternion.identity, play.Scene.LightSpheresController.transform);
         PlayerLoop.Frame();
         PlayerLoop.Frame();
-        var light = play.Get<LightSphere>(sphere);
+        var light = sphere.GetComponent<LightSphere>();
         (float dx, float dz, float scale) = (light.dx, light.dz, sphere.transform.localScale.x);
         light.Push();
         Assert.Equal((dx, dz, scale), (light.dx, light.dz, sphere.transform.localScale.x));
@@ -203,8 +203,8 @@ public class MazeTests
     [Fact]
     public void FloorFlashSetsItsColourWithoutAddingUpAndFadesBackInHalfASecond()
     {
-        var floor = play.Get<MazeFloorColor>(play.Scene.MazeFloor);
-        Material material = play.Get<Renderer>(play.Scene.MazeFloor).sharedMaterial;
+        var floor = play.Scene.MazeFloor.GetComponent<MazeFloorColor>();
+        Material material = play.Scene.MazeFloor.GetComponent<Renderer>().sharedMaterial;
         floor.FlashKick();
         Color once = material.color;
         for (int i = 0; i < 99; i++)

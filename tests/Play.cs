@@ -52,23 +52,21 @@ public class Play
         Output = output.ToString();
     }
 
-    public T Get<T>(GameObject gameObject) where T : class => gameObject.GetComponent<T>();
-
     void Record(DemoScene scene)
     {
-        var intro = Get<IntroController>(scene.Intro);
-        var wallpaper = Get<IntroWallpaper>(scene.Intro);
-        var maze = Get<MazeCreator>(scene.MazeCreator);
-        var pool = Get<MazeWallsPool>(scene.MazeWallsPool);
-        var explorers = Get<MazeExplorerController>(scene.MazeExplorerController);
-        var music = Get<AudioSource>(scene.Soundtrack);
-        var background = Get<IntroBackgroundMaze>(scene.IntroMaze);
+        var intro = scene.Intro.GetComponent<IntroController>();
+        var wallpaper = scene.Intro.GetComponent<IntroWallpaper>();
+        var maze = scene.MazeCreator.GetComponent<MazeCreator>();
+        var pool = scene.MazeWallsPool.GetComponent<MazeWallsPool>();
+        var explorers = scene.MazeExplorerController.GetComponent<MazeExplorerController>();
+        var music = scene.Soundtrack.GetComponent<AudioSource>();
+        var background = scene.IntroMaze.GetComponent<IntroBackgroundMaze>();
         var shot = new Shot
         {
-            t = Time.time, music = music.time, playing = music.isPlaying, soundtrackTime = Get<SoundtrackTime>(scene.Soundtrack).elapsedTime,
-            timeScale = Time.timeScale, percent = Get<TextMeshPro>(scene.PercentageDisplay).text,
+            t = Time.time, music = music.time, playing = music.isPlaying, soundtrackTime = scene.Soundtrack.GetComponent<SoundtrackTime>().elapsedTime,
+            timeScale = Time.timeScale, percent = scene.PercentageDisplay.GetComponent<TextMeshPro>().text,
             barScaleZ = scene.ProgressBar.transform.localScale.z, barX = scene.ProgressBar.transform.position.x,
-            barDetached = Get<Preloader>(scene.Root).closing, rootActive = scene.Root.activeSelf,
+            barDetached = scene.Root.GetComponent<Preloader>().closing, rootActive = scene.Root.activeSelf,
             introActive = intro.active, introShown = scene.Intro.activeSelf, introTime = intro.elapsedTime, introScaleX = scene.Intro.transform.localScale.x,
             textIndex = intro.introTextIndex, clearIndex = intro.clearTextIndex, areaIndex = intro.outerMazeIndex, swapIndex = intro.wallSwapIndex,
             flyAway = intro.flyAway, flyingWall = background.introMazeWalls?.Count > 0 ? background.introMazeWalls[0].transform.localPosition : default,
@@ -76,18 +74,18 @@ public class Play
             wall1Alpha = wallpaper.wall1.material.color.a, wallpapersShown = scene.Wallpaper1.activeSelf || scene.Wallpaper2.activeSelf,
             mazeActive = maze.active, clock = maze.elapsedTime, bx = maze.buildStepsX, bz = maze.buildStepsZ,
             kickX = scene.KickDrumText.transform.position.x, snareZ = scene.SnareDrumText.transform.position.z,
-            floor = Get<Renderer>(scene.MazeFloor).sharedMaterial.color,
+            floor = scene.MazeFloor.GetComponent<Renderer>().sharedMaterial.color,
             exploring = explorers.active, explored = explorers.mazeExplored,
-            spheres = Get<LightSpheresController>(scene.LightSpheresController).numberOfLights,
+            spheres = scene.LightSpheresController.GetComponent<LightSpheresController>().numberOfLights,
             camera = scene.CameraController.transform.position, cameraLook = scene.CameraController.transform.rotation * new Vector3(0, 0, 1),
             cameraRight = scene.CameraController.transform.rotation * new Vector3(1, 0, 0),
-            lastTransition = Get<CameraController>(scene.CameraController).lastTransition,
+            lastTransition = scene.CameraController.GetComponent<CameraController>().lastTransition,
             sphereStates = scene.LightSpheresController.GetComponentsInChildren<LightSphere>()
                 .Select(s => (s.transform.position.x, s.dx, s.transform.position.z, s.dz, s.transform.localScale.x, s.boundaryX, s.boundaryZ)).ToArray(),
         };
         // The settled walls' highest point, while the bounce is on, up to a long gap between kicks.
         shot.maxWallY = shot.clock > 91.3f && shot.clock < 92.69f && !shot.exploring
-            ? pool.activeWalls.Where(w => w.tag != "Roof" && Get<WallEntryFlash>(w).entryTime >= 1).Max(w => w.transform.position.y) : 0;
+            ? pool.activeWalls.Where(w => w.tag != "Roof" && w.GetComponent<WallEntryFlash>().entryTime >= 1).Max(w => w.transform.position.y) : 0;
         Shot last = Shots.LastOrDefault();
         Shots.Add(shot);
 
@@ -95,7 +93,7 @@ public class Play
         {
             if (last != null && last.introTime < at && shot.introTime >= at)
             {
-                TextGrids["" + at] = TextGrid(Get<IntroText>(scene.IntroText));
+                TextGrids["" + at] = TextGrid(scene.IntroText.GetComponent<IntroText>());
             }
         }
         foreach (float at in new[] { 8f, 9f })
@@ -111,13 +109,13 @@ public class Play
         }
         if (FirstWallObject != null)
         {
-            Material material = Get<Renderer>(FirstWallObject).sharedMaterial;
-            FirstWall.Add((shot.t, FirstWallObject.transform.position.y, material, material.color, Get<WallEntryFlash>(FirstWallObject).enabled));
+            Material material = FirstWallObject.GetComponent<Renderer>().sharedMaterial;
+            FirstWall.Add((shot.t, FirstWallObject.transform.position.y, material, material.color, FirstWallObject.GetComponent<WallEntryFlash>().enabled));
         }
         if (shot.exploring && !last.exploring)
         {
             SettledAtExploring = pool.activeWalls.All(w => w.transform.position.y == 0.3f);
-            SimplerAtExploring = pool.activeWalls.All(w => Get<Renderer>(w).sharedMaterial == pool.simplerWallMaterial);
+            SimplerAtExploring = pool.activeWalls.All(w => w.GetComponent<Renderer>().sharedMaterial == pool.simplerWallMaterial);
             BouncingAtExploring = pool.bouncingWalls;
         }
         if (shot.explored && !last.explored)

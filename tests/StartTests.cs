@@ -18,8 +18,8 @@ public class StartTests
     [Fact]
     public void LoadingScreenFillsThePoolsThenFoldsAndLaunchesTheIntro()
     {
-        var pool = play.Get<MazeWallsPool>(play.Scene.MazeWallsPool);
-        Assert.Equal(17600, play.Get<MazeExplorerController>(play.Scene.MazeExplorerController).explorerObjectsInitialized);
+        var pool = play.Scene.MazeWallsPool.GetComponent<MazeWallsPool>();
+        Assert.Equal(17600, play.Scene.MazeExplorerController.GetComponent<MazeExplorerController>().explorerObjectsInitialized);
         Assert.Equal(new[] { 7500, 7500, 7500, 7500, 200 }, new[] { pool.northWalls, pool.southWalls, pool.eastWalls, pool.westWalls, pool.roofWalls }.Select(l => l.Count));
 
         List<Shot> loading = play.Shots.TakeWhile(s => !s.barDetached).ToList();
@@ -77,7 +77,7 @@ public class StartTests
     public void IntroTimelineFiresEachEntryOnTime()
     {
         Assert.Contains("Hello world!", play.Output);
-        var intro = play.Get<IntroController>(play.Scene.Intro);
+        var intro = play.Scene.Intro.GetComponent<IntroController>();
         List<Shot> shots = play.Shots.Where(s => s.introActive).ToList();
         Assert.Equal(1f, shots.First(s => s.introTime > shots[0].introTime + 0.4f).introScaleX);
 
@@ -164,7 +164,7 @@ public class StartTests
     [Fact]
     public void WritingACharacterWithNoGlyphThrows()
     {
-        Assert.Throws<KeyNotFoundException>(() => play.Get<IntroText>(play.Scene.IntroText).WriteText(0, 0, "AB"));
+        Assert.Throws<KeyNotFoundException>(() => play.Scene.IntroText.GetComponent<IntroText>().WriteText(0, 0, "AB"));
     }
 
     static int Count(bool[,] grid) => grid.Cast<bool>().Count(b => b);
